@@ -1,0 +1,413 @@
+using UnityEngine;
+using System;
+using System.Collections;
+using TimeSpan = System.TimeSpan;
+using DateTime = System.DateTime;
+
+[Serializable]
+public class slider : MonoBehaviour {
+	public GUISkin mySkin;
+	public GUISkin mySkin2;
+	[NonSerialized]
+	public static DateTime now = DateTime.UtcNow;
+	[NonSerialized]
+	public static DateTime newnow;
+	[NonSerialized]
+	public static float f = 10;
+	[NonSerialized]
+	public static float slider_real = 10;
+	public bool alphaWait = false;
+	public GameObject mercury;
+	public GameObject venus;
+	public GameObject earth;
+	public GameObject moon;
+	public GameObject mars;
+	public GameObject jupiter;
+	public GameObject saturn;
+	public GameObject uranus;
+	public GameObject neptune;
+	public GameObject roids1;
+	public GameObject roids2;
+	public GameObject np;
+	public GameObject all;
+	public GameObject flare;
+	public GameObject music;
+	public Texture btnTexture;
+	public Texture btnTexture2;
+	[NonSerialized]
+	public static string days=" days per second";
+	[NonSerialized]
+	public static bool open=false;
+	[NonSerialized]
+	public static bool hidden=false;
+	[NonSerialized]
+	public static bool showSettings=false;
+	[NonSerialized]
+	public static bool hasTrails=false;
+	[NonSerialized]
+	public static bool hasAsteroids=true;
+	[NonSerialized]
+	public static bool hasSound=false;
+	[NonSerialized]
+	public static bool hasQuality=false;
+	[NonSerialized]
+	public static bool hasMesh=true;
+	[NonSerialized]
+	public static bool hasLens=true;
+	[NonSerialized]
+	public static bool firstLaunch=true;
+	[NonSerialized]
+	public static bool showPopupWindow=true;
+	public float fadeSpeed = 0.5f;
+	[NonSerialized]
+	public static float alpha=1f;
+	[NonSerialized]
+	public static float off=0f;
+	[NonSerialized]
+	public static int popWidth=320;
+	[NonSerialized]
+	public static int popHeight=230;
+	[NonSerialized]
+	public static int popBtnSpace=65;
+	[NonSerialized]
+	public static int popBtnWidth=200;
+	[NonSerialized]
+	public static int popBtnHeight=42;
+	[NonSerialized]
+	public static int popOff=20;
+	[NonSerialized]
+	public static int xBtnSize=30;
+	[NonSerialized]
+	public static int xBtnOffTop=24;
+	[NonSerialized]
+	public static int xBtnOffLeft=13;
+	private int fadeDir = -1;
+	private float t = 0;
+	private bool down = false; 
+	private GUISkin skin;
+	[NonSerialized]
+	public static string lang="English";
+	[NonSerialized]
+	public static bool setrot=false;
+	[NonSerialized]
+	public static bool skiptrails=false;
+
+	public virtual void DoPopup()
+	{
+		// Either button dismisses the hint for good, since firstLaunch is saved.
+		if(GUI.Button(new Rect(popWidth/2f-popBtnWidth/2f,popHeight-popBtnSpace,popBtnWidth,popBtnHeight),"OK")){
+			showPopupWindow=false;
+			firstLaunch=false;
+		}
+		if(GUI.Button(new Rect(popWidth-xBtnSize-xBtnOffLeft,xBtnOffTop,xBtnSize,xBtnSize),string.Empty,GUI.skin.GetStyle("xButton"))){
+			showPopupWindow=false;
+			firstLaunch=false;
+		}
+		string Lbl = "Double-tap celestial bodies to focus on them - again for information.";
+		if(lang=="German")Lbl="Doppel-Tippen Sie auf Himmelskörper um sie zu fokussieren - nochmals für Informationen.";
+		GUI.backgroundColor = Color.clear;
+		GUI.Label(new Rect(popOff,popOff/1.5f,popWidth-popOff*2,popHeight-popOff*2),Lbl);
+		GUI.contentColor = Color.gray;
+		GUI.skin.label.alignment = TextAnchor.MiddleLeft;
+		GUI.Label(new Rect(xBtnOffTop,xBtnOffTop/2,popWidth,popBtnHeight),"ORRERY");
+
+	}
+
+	public virtual void OnGUI(){				
+		lang = Application.systemLanguage.ToString();	
+		if(lang=="de")lang="German";
+		int space=5;
+		int leftspace=10;
+		int pwSpace = 10;
+		int r = 80;
+		int fs = 24;
+		int h = 42;
+		//Menu
+		int mwidth=26;
+		int mh2=155;
+		int mwidth2=155;
+		int settingsWidth = 250;
+		//GUI labels
+		int c = 500;
+		int c2 = 500;
+		int width = Screen.width;
+		int height = Screen.height;
+		// Reset every call: the large-screen branch doubles these statics in place, so without the
+		// reset they would grow each frame.
+		popWidth=320;
+		popHeight=230;
+		popBtnSpace=65;
+		popBtnWidth=275;
+		popBtnHeight=42;
+		popOff=30;
+		xBtnSize=30;
+		xBtnOffTop=24;
+		xBtnOffLeft=13;
+		mh2=170;
+		// At or above this pixel count the second skin is used and every size doubles.
+		if(Screen.width*Screen.height<921600){
+			GUI.skin = mySkin;
+			skin = mySkin;
+		}else{
+			GUI.skin = mySkin2;
+			skin = mySkin2;	
+			space*=2;
+			fs*=2;
+			h*=2;
+			leftspace*=2;
+			mh2*=2;
+			mwidth2*=2;
+			mwidth*=2;
+			pwSpace*=2;
+			r*=2;
+			settingsWidth*=2;
+			popWidth*=2;popHeight*=2;popBtnWidth*=2;popBtnHeight*=2;popBtnSpace*=2;popOff*=2;xBtnSize*=2;xBtnOffTop*=2;xBtnOffLeft*=2;
+		}
+				
+		// While the first-launch popup shows, alpha is not updated, so the fade stays frozen.
+		if (showPopupWindow && firstLaunch)GUI.Window (1, new Rect (Screen.width / 2f - popWidth / 2f, Screen.height / 2f - popHeight / 2f, popWidth, popHeight), id => DoPopup(), string.Empty);
+		else{
+			alpha += fadeDir * fadeSpeed * Time.deltaTime;
+			alpha = Mathf.Clamp01 (alpha);
+		}
+		
+		Color col = GUI.color;
+		col.a = alpha;
+		GUI.color = col;
+		// While fading, swallow clicks so controls cannot fire on a half-visible GUI.
+		if(alpha!=0 && alpha!=1){
+			Event e = Event.current;
+			switch (e.type)
+			{
+			case EventType.MouseDown:
+				e.Use();
+				break;
+			case EventType.MouseUp:
+				e.Use();
+				break;
+			}	
+		}
+		Rect r4 = new Rect (leftspace, height-h-pwSpace, width-leftspace*2, height-pwSpace);
+		GUI.depth=999;
+		GUI.skin.label.alignment=TextAnchor.MiddleCenter;
+		string aa=" days/second";
+		if(f==1)aa=" day/second";
+		if(lang=="German"){aa=" Tage/Sekunde"; if(f==1)aa=" Tag/Sekunde";}
+		// Hidden at zero speed; shown rounded to two decimals.
+		if(f!=0)GUI.Label(new Rect(width/2f - settingsWidth/2f, height-h*2-pwSpace*2, settingsWidth,h),(Mathf.Round(f*100)/100)+aa);
+		GUILayout.BeginArea (r4);
+		float a = slider_real;
+		slider_real = GUI.HorizontalSlider (new Rect (0, 0, width-leftspace*2, h), slider_real, 0.0f, 1912f/10, skin.GetStyle("musicSlider"), skin.GetStyle("onOffSliderThumb"));
+		// Slider moves only count while the GUI is fully shown; mid-fade or hidden, the previous
+		// value is put back.
+		if(alpha != 1)slider_real=a;
+		// Squared response gives fine control at low speeds: slider 10 means 1 day per second, 100
+		// means 100; the top, 191.2, squares to about 365.6 and is capped.
+		f = slider_real/10*slider_real/10;
+		if(f>365)f=365;
+		GUILayout.EndArea(); 
+		
+		if (showSettings) {
+			GUI.Label(new Rect(leftspace,pwSpace+h+space,mh2+leftspace,h+mwidth*5+pwSpace*5),"");			
+			GUILayout.BeginArea(new Rect(leftspace,h*2+pwSpace*2,leftspace+mh2,r+mwidth*5));
+			hasQuality = GUI.Toggle(new Rect(0,0,mh2,mwidth), hasQuality, (lang!="German")?"High quality":"Hohe Qualität");
+			hasSound = GUI.Toggle(new Rect(0,mwidth+pwSpace,mh2,mwidth), hasSound, (lang!="German")?"Play music":"Spiele Musik");
+			hasAsteroids = GUI.Toggle(new Rect(0,mwidth*2+pwSpace*2,mh2,mwidth), hasAsteroids, (lang!="German")?"Show asteroids":"Zeige Asteroiden");
+			hasTrails = GUI.Toggle(new Rect(0,mwidth*3+pwSpace*3,mh2,mwidth), hasTrails, (lang!="German")?"Show trails":"Zeige Bahnen");
+			hasMesh = GUI.Toggle(new Rect(0,mwidth*4+pwSpace*4,mh2,mwidth), hasMesh, (lang!="German")?"Show mechanism":"Zeige Mechanik");
+			// Lens flare toggle only on screens taller than 320 pixels.
+			if(Screen.height>320)hasLens = GUI.Toggle(new Rect(0,mwidth*5+pwSpace*5,mh2,mwidth), hasLens, (lang!="German")?"Show lens flare":"Zeige Lens Flare");
+			GUILayout.EndArea();
+		}
+
+		var groupWidth = Screen.width/2;
+		var groupHeight = Screen.width/10;
+										
+		var r3 = new Rect((Screen.width-groupWidth)/2, groupHeight, groupWidth, groupHeight);
+				
+		if(GUI.Button(new Rect(width-mwidth2-leftspace,pwSpace,mwidth2,h),now.ToString("MM/dd/yyyy"))){
+			var control = np.GetComponent("dp");
+			control.BroadcastMessage("getDate",now);
+		}
+
+		// Acts only while the GUI is fully shown.
+		if(GUI.Button(new Rect(width-leftspace-h,pwSpace+h+space,h,h),string.Empty) && alpha == 1){
+			var control = GetComponent("zCombo");
+			control.BroadcastMessage("setIndex",10);
+		}
+
+		// Disable Today when the date already matches; GUI.enabled is restored right after.
+		if(now.Year==DateTime.Now.Year)
+			if(now.Month==DateTime.Now.Month)
+				if(now.Day==DateTime.Now.Day)GUI.enabled=false;
+			
+		if(GUI.Button(new Rect(width-mwidth2-leftspace,pwSpace+h+space,mwidth2-h-space,h),(lang!="German")? "Today":"Heute")){
+			setrot=true;
+			newnow=DateTime.Now;
+		}
+		GUI.enabled=true;
+		GUI.DrawTexture(new Rect(width-leftspace-h+(h-fs)/2.2f,pwSpace+h+space+(h-fs)/2.2f, fs, fs),btnTexture, ScaleMode.ScaleToFit, true);
+
+		if(GUI.Button(new Rect(leftspace,pwSpace+h+space,h,h),string.Empty))showSettings=!showSettings;
+		GUI.DrawTexture(new Rect(leftspace+(h-fs)/2.2f,pwSpace+h+space+(h-fs)/2.2f, fs, fs),btnTexture2, ScaleMode.ScaleToFit, true);
+		((TrailRenderer)mercury.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		((TrailRenderer)venus.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		((TrailRenderer)earth.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		((TrailRenderer)moon.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		((TrailRenderer)mars.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		((TrailRenderer)jupiter.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		((TrailRenderer)saturn.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		((TrailRenderer)uranus.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		((TrailRenderer)neptune.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
+		
+		// Walk all child renderers only when the flag changes; meshTmp starts true to match the
+		// default.
+		if(hasMesh!=meshTmp){
+			Component[] renderer = all.GetComponentsInChildren(typeof(Renderer));
+			foreach(Component ce in renderer){
+				((Renderer)ce).enabled = hasMesh;
+			}
+		}
+		meshTmp = hasMesh;
+				
+		PlayerPrefs.SetInt("trails",(hasTrails)? 1:0);
+		PlayerPrefs.SetInt("asteroids",(hasAsteroids)? 1:0);
+		PlayerPrefs.SetInt("sound",(hasSound)? 1:0);
+		PlayerPrefs.SetInt("quality",(hasQuality)? 1:0);
+		PlayerPrefs.SetInt("mesh",(hasMesh)? 1:0);
+		PlayerPrefs.SetInt("lens",(hasLens)? 1:0);
+		PlayerPrefs.SetInt("first",(firstLaunch)? 1:0);
+						
+	}
+	
+
+	private bool meshTmp = true;
+	
+	public virtual void OnApplicationPause(){
+
+	}
+	
+	public virtual void fadeIn(){
+		fadeDir=1;
+	}
+	
+	/// <summary>
+	/// Fade out after 2 seconds unless down is set.
+	/// </summary>
+	public virtual IEnumerator fadeOut(){
+		yield return new WaitForSeconds(2);
+		if(!down)fadeDir=-1;
+	}
+	
+	public virtual void Awake () {
+		
+
+		
+	}
+	
+	public virtual void Start () {
+		var a = ((AudioSource)music.GetComponent(typeof(AudioSource)));
+		a.volume=1;
+		Application.targetFrameRate = 30;
+		// Start hidden; input fades the GUI in.
+		alpha = 0;
+		// Defaults with no saved key: trails, asteroids and quality off; music, mechanism, lens
+		// flare and the hint on.
+		hasTrails = PlayerPrefs.GetInt("trails",0)==1;
+		hasAsteroids = PlayerPrefs.GetInt("asteroids",0)==1;
+		hasSound = PlayerPrefs.GetInt("sound",1)==1;
+		hasQuality = PlayerPrefs.GetInt("quality",0)==1;
+		hasMesh = PlayerPrefs.GetInt("mesh",1)==1;
+		hasLens = PlayerPrefs.GetInt("lens",1)==1;
+		firstLaunch = PlayerPrefs.GetInt("first",1)==1;
+	}
+	
+	public virtual void OnApplicationQuit(){
+
+		PlayerPrefs.SetInt("trails",(hasTrails)? 1:0);
+		PlayerPrefs.SetInt("asteroids",(hasAsteroids)? 1:0);
+		PlayerPrefs.SetInt("sound",(hasSound)? 1:0);
+		PlayerPrefs.SetInt("quality",(hasQuality)? 1:0);
+		PlayerPrefs.SetInt("mesh",(hasMesh)? 1:0);
+		PlayerPrefs.SetInt("lens",(hasLens)? 1:0);
+		PlayerPrefs.SetInt("first",(firstLaunch)? 1:0);		
+	}
+
+	public virtual void Update () {
+		
+		// Cleared every frame; set only on the frame a jump happens.
+		skiptrails=false;
+
+		if(hasQuality){
+			QualitySettings.SetQualityLevel(3,true);
+		}else{
+			QualitySettings.SetQualityLevel(0,true);
+		}
+		if(hasAsteroids){
+			roids1.SetActive(true);roids2.SetActive(true);
+		}else{
+			roids1.SetActive(false);roids2.SetActive(false);
+		}
+
+		if(hasSound){
+			// Music ramps in over about 3.3 seconds and out over 2.
+			if(AudioListener.volume<1)AudioListener.volume+=0.3f*Time.deltaTime;
+		}else{
+			if(AudioListener.volume>0)AudioListener.volume-=0.5f*Time.deltaTime;
+					
+		}
+				
+		flare.SetActive(hasLens);
+		
+		if(!hidden){
+			if(Input.GetKeyDown(KeyCode.Escape)){
+				Application.Quit();
+			}
+		}
+		
+		// Any press, active control, open flag or pending jump keeps the GUI shown and restarts
+		// the idle timer.
+		if(!hidden && (setrot || Input.GetMouseButton(0) || Input.GetMouseButton(1) || GUIUtility.hotControl!=0 || open || Input.GetKeyDown(KeyCode.Menu))){
+			t=0;
+			fadeDir=1;
+		}else{
+			t+=Time.deltaTime;
+		}
+				
+		// Eight idle seconds, or hidden, start the fade-out.
+		if(t>8 || hidden)fadeDir=-1;
+
+		// Stop at the last DateTime year; adding more seconds past it would overflow and throw.
+		if(now.Year==9999){
+			now = new DateTime(9999,12,31);
+			now = now.ToUniversalTime();
+		}else now = now.AddSeconds(f*Time.deltaTime*24f*60f*60f);
+
+
+		int trailTime = 5;	
+		
+		off=0;
+		
+		// Jump to today: the offset in days, minutes dropped, e.g. 2 days 6 hours gives 2.25, goes
+		// into off for this frame only, since off is zeroed above. Speed drops to zero and trails
+		// get zero time so the jump leaves no streak.
+		if(setrot == true){
+			var old = now;
+			now = newnow;
+			TimeSpan df = now-old;
+			f = 0;slider_real=0;
+			off = df.Days+(df.Hours/24f);
+			setrot = false;
+			skiptrails=true;
+			trailTime=0;
+		}
+		((TrailRenderer)mercury.GetComponent(typeof(TrailRenderer))).time = trailTime;
+		((TrailRenderer)venus.GetComponent(typeof(TrailRenderer))).time = trailTime;
+		((TrailRenderer)earth.GetComponent(typeof(TrailRenderer))).time = trailTime;
+		((TrailRenderer)mars.GetComponent(typeof(TrailRenderer))).time = trailTime;
+		((TrailRenderer)jupiter.GetComponent(typeof(TrailRenderer))).time = trailTime;
+		((TrailRenderer)saturn.GetComponent(typeof(TrailRenderer))).time = trailTime;
+		((TrailRenderer)uranus.GetComponent(typeof(TrailRenderer))).time = trailTime;
+		((TrailRenderer)neptune.GetComponent(typeof(TrailRenderer))).time = trailTime;
+	}
+}
