@@ -8,7 +8,7 @@ using System.Linq;
 using UnityEngine;
 
 public static class start {
-	public static List<MonoBehaviour> scripts;
+	static List<MonoBehaviour> scripts;
 	public static slider gui;
 	static GameObject cam;
 	static Renderer gears;
@@ -58,7 +58,7 @@ public static class start {
 	}
 
 	// One frame: Update, coroutines, then OnGUI with the frame's event.
-	public static void Frame(EventType type = EventType.Repaint, float x = 0, float y = 0, KeyCode key = KeyCode.None) {
+	static void Frame(EventType type = EventType.Repaint, float x = 0, float y = 0, KeyCode key = KeyCode.None) {
 		Time.deltaTime = 1f / Application.targetFrameRate;
 		Input.leftButton = type != EventType.Repaint;
 		Input.keyDown = key;

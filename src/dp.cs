@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using DateTime = System.DateTime;
 
 // The date picker on np: the date button hands it the shown date; OK jumps there like Today.
 [Serializable]

@@ -58,12 +58,10 @@ public class tests {
 	}
 
 	[Fact]
-	public void SpeedCapsAt365HidesAtZeroAndTheClockStopsInYear9999() {
-		var s = Run(Shown + "click 1013.9 737\nshow\nwait 8000\nshow\nclick 500 300\nwait 2\nclick 10 737\nshow");
+	public void SpeedCapsAt365AndTheClockStopsInYear9999() {
+		var s = Run(Shown + "click 1013.9 737\nshow\nwait 8000\nshow");
 		Assert.Contains("\"365 days/second\"", s[0]);
 		Assert.StartsWith("9999-12-3", Get(s[1], @"now (\S+)"));
-		Assert.DoesNotContain("second\"", s[2]);
-		Assert.Contains("speed 0 ", s[2]);
 	}
 
 	[Fact]

@@ -69,9 +69,9 @@ namespace UnityEngine {
 		public bool Contains(Vector2 v) => v.x >= x && v.x < x + width && v.y >= y && v.y < y + height;
 	}
 	public struct Color {
-		public float r, g, b, a;
+		public float a;
 		public static Color clear => new Color();
-		public static Color gray => new Color { r = .5f, g = .5f, b = .5f, a = 1 };
+		public static Color gray => new Color { a = 1 };
 	}
 	public static class Mathf {
 		public static float Clamp01(float v) => Math.Clamp(v, 0f, 1f);
@@ -132,7 +132,7 @@ namespace UnityEngine {
 	public static class GUI {
 		public delegate void WindowFunction(int id);
 		public static GUISkin skin = new GUISkin();
-		public static Color color = new Color { r = 1, g = 1, b = 1, a = 1 }, backgroundColor, contentColor;
+		public static Color color = new Color { a = 1 }, backgroundColor, contentColor;
 		public static int depth;
 		public static bool enabled = true;
 		// Controls are placed relative to the open area or window.
