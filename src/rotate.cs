@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TimeSpan = System.TimeSpan;
 
 [Serializable]
 public class rotate : MonoBehaviour {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using TimeSpan = System.TimeSpan;
-using DateTime = System.DateTime;
 
 [Serializable]
 public class slider : MonoBehaviour {
@@ -127,9 +125,6 @@ public class slider : MonoBehaviour {
 		int mh2=155;
 		int mwidth2=155;
 		int settingsWidth = 250;
-		//GUI labels
-		int c = 500;
-		int c2 = 500;
 		int width = Screen.width;
 		int height = Screen.height;
 		// Reset every call: the large-screen branch doubles these statics in place, so without the
@@ -197,7 +192,7 @@ public class slider : MonoBehaviour {
 		if(f!=0)GUI.Label(new Rect(width/2f - settingsWidth/2f, height-h*2-pwSpace*2, settingsWidth,h),(Mathf.Round(f*100)/100)+aa);
 		GUILayout.BeginArea (r4);
 		float a = slider_real;
-		slider_real = GUI.HorizontalSlider (new Rect (0, 0, width-leftspace*2, h), slider_real, 0.0f, 1912f/10, skin.GetStyle("musicSlider"), skin.GetStyle("onOffSliderThumb"));
+		slider_real = GUI.HorizontalSlider (new Rect (0, 0, width-leftspace*2, h), slider_real, 0.0f, 191.2f, skin.GetStyle("musicSlider"), skin.GetStyle("onOffSliderThumb"));
 		// Slider moves only count while the GUI is fully shown; mid-fade or hidden, the previous
 		// value is put back.
 		if(alpha != 1)slider_real=a;
@@ -220,11 +215,6 @@ public class slider : MonoBehaviour {
 			GUILayout.EndArea();
 		}
 
-		var groupWidth = Screen.width/2;
-		var groupHeight = Screen.width/10;
-										
-		var r3 = new Rect((Screen.width-groupWidth)/2, groupHeight, groupWidth, groupHeight);
-				
 		if(GUI.Button(new Rect(width-mwidth2-leftspace,pwSpace,mwidth2,h),now.ToString("MM/dd/yyyy"))){
 			var control = np.GetComponent("dp");
 			control.BroadcastMessage("getDate",now);
@@ -306,8 +296,7 @@ public class slider : MonoBehaviour {
 	}
 	
 	public virtual void Start () {
-		var a = ((AudioSource)music.GetComponent(typeof(AudioSource)));
-		a.volume=1;
+		((AudioSource)music.GetComponent(typeof(AudioSource))).volume=1;
 		Application.targetFrameRate = 30;
 		// Start hidden; input fades the GUI in.
 		alpha = 0;
