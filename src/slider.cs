@@ -80,7 +80,7 @@ public class slider : MonoBehaviour {
 	[NonSerialized]
 	public static int xBtnOffLeft=13;
 	private int fadeDir = -1;
-	private float t = 0;
+	private float idle = 0;
 	private bool down = false; 
 	private GUISkin skin;
 	[NonSerialized]
@@ -101,10 +101,10 @@ public class slider : MonoBehaviour {
 			showPopupWindow=false;
 			firstLaunch=false;
 		}
-		string Lbl = "Double-tap celestial bodies to focus on them - again for information.";
-		if(lang=="German")Lbl="Doppel-Tippen Sie auf Himmelskörper um sie zu fokussieren - nochmals für Informationen.";
+		string hint = "Double-tap celestial bodies to focus on them - again for information.";
+		if(lang=="German")hint="Doppel-Tippen Sie auf Himmelskörper um sie zu fokussieren - nochmals für Informationen.";
 		GUI.backgroundColor = Color.clear;
-		GUI.Label(new Rect(popOff,popOff/1.5f,popWidth-popOff*2,popHeight-popOff*2),Lbl);
+		GUI.Label(new Rect(popOff,popOff/1.5f,popWidth-popOff*2,popHeight-popOff*2),hint);
 		GUI.contentColor = Color.gray;
 		GUI.skin.label.alignment = TextAnchor.MiddleLeft;
 		GUI.Label(new Rect(xBtnOffTop,xBtnOffTop/2,popWidth,popBtnHeight),"ORRERY");
@@ -118,13 +118,13 @@ public class slider : MonoBehaviour {
 		int leftspace=10;
 		int pwSpace = 10;
 		int r = 80;
-		int fs = 24;
+		int iconSize = 24;
 		int h = 42;
 		//Menu
-		int mwidth=26;
-		int mh2=155;
-		int mwidth2=155;
-		int settingsWidth = 250;
+		int toggleHeight=26;
+		int toggleWidth=155;
+		int dateWidth=155;
+		int labelWidth = 250;
 		int width = Screen.width;
 		int height = Screen.height;
 		// Reset every call: the large-screen branch doubles these statics in place, so without the
@@ -138,7 +138,7 @@ public class slider : MonoBehaviour {
 		xBtnSize=30;
 		xBtnOffTop=24;
 		xBtnOffLeft=13;
-		mh2=170;
+		toggleWidth=170;
 		// At or above this pixel count the second skin is used and every size doubles.
 		if(Screen.width*Screen.height<921600){
 			GUI.skin = mySkin;
@@ -147,15 +147,15 @@ public class slider : MonoBehaviour {
 			GUI.skin = mySkin2;
 			skin = mySkin2;	
 			space*=2;
-			fs*=2;
+			iconSize*=2;
 			h*=2;
 			leftspace*=2;
-			mh2*=2;
-			mwidth2*=2;
-			mwidth*=2;
+			toggleWidth*=2;
+			dateWidth*=2;
+			toggleHeight*=2;
 			pwSpace*=2;
 			r*=2;
-			settingsWidth*=2;
+			labelWidth*=2;
 			popWidth*=2;popHeight*=2;popBtnWidth*=2;popBtnHeight*=2;popBtnSpace*=2;popOff*=2;xBtnSize*=2;xBtnOffTop*=2;xBtnOffLeft*=2;
 		}
 				
@@ -182,20 +182,20 @@ public class slider : MonoBehaviour {
 				break;
 			}	
 		}
-		Rect r4 = new Rect (leftspace, height-h-pwSpace, width-leftspace*2, height-pwSpace);
+		Rect sliderArea = new Rect (leftspace, height-h-pwSpace, width-leftspace*2, height-pwSpace);
 		GUI.depth=999;
 		GUI.skin.label.alignment=TextAnchor.MiddleCenter;
-		string aa=" days/second";
-		if(f==1)aa=" day/second";
-		if(lang=="German"){aa=" Tage/Sekunde"; if(f==1)aa=" Tag/Sekunde";}
+		string unit=" days/second";
+		if(f==1)unit=" day/second";
+		if(lang=="German"){unit=" Tage/Sekunde"; if(f==1)unit=" Tag/Sekunde";}
 		// Hidden at zero speed; shown rounded to two decimals.
-		if(f!=0)GUI.Label(new Rect(width/2f - settingsWidth/2f, height-h*2-pwSpace*2, settingsWidth,h),(Mathf.Round(f*100)/100)+aa);
-		GUILayout.BeginArea (r4);
-		float a = slider_real;
+		if(f!=0)GUI.Label(new Rect(width/2f - labelWidth/2f, height-h*2-pwSpace*2, labelWidth,h),(Mathf.Round(f*100)/100)+unit);
+		GUILayout.BeginArea (sliderArea);
+		float previous = slider_real;
 		slider_real = GUI.HorizontalSlider (new Rect (0, 0, width-leftspace*2, h), slider_real, 0.0f, 191.2f, skin.GetStyle("musicSlider"), skin.GetStyle("onOffSliderThumb"));
 		// Slider moves only count while the GUI is fully shown; mid-fade or hidden, the previous
 		// value is put back.
-		if(alpha != 1)slider_real=a;
+		if(alpha != 1)slider_real=previous;
 		// Squared response gives fine control at low speeds: slider 10 means 1 day per second, 100
 		// means 100; the top, 191.2, squares to about 365.6 and is capped.
 		f = slider_real/10*slider_real/10;
@@ -203,19 +203,19 @@ public class slider : MonoBehaviour {
 		GUILayout.EndArea(); 
 		
 		if (showSettings) {
-			GUI.Label(new Rect(leftspace,pwSpace+h+space,mh2+leftspace,h+mwidth*5+pwSpace*5),"");			
-			GUILayout.BeginArea(new Rect(leftspace,h*2+pwSpace*2,leftspace+mh2,r+mwidth*5));
-			hasQuality = GUI.Toggle(new Rect(0,0,mh2,mwidth), hasQuality, (lang!="German")?"High quality":"Hohe Qualität");
-			hasSound = GUI.Toggle(new Rect(0,mwidth+pwSpace,mh2,mwidth), hasSound, (lang!="German")?"Play music":"Spiele Musik");
-			hasAsteroids = GUI.Toggle(new Rect(0,mwidth*2+pwSpace*2,mh2,mwidth), hasAsteroids, (lang!="German")?"Show asteroids":"Zeige Asteroiden");
-			hasTrails = GUI.Toggle(new Rect(0,mwidth*3+pwSpace*3,mh2,mwidth), hasTrails, (lang!="German")?"Show trails":"Zeige Bahnen");
-			hasMesh = GUI.Toggle(new Rect(0,mwidth*4+pwSpace*4,mh2,mwidth), hasMesh, (lang!="German")?"Show mechanism":"Zeige Mechanik");
+			GUI.Label(new Rect(leftspace,pwSpace+h+space,toggleWidth+leftspace,h+toggleHeight*5+pwSpace*5),"");			
+			GUILayout.BeginArea(new Rect(leftspace,h*2+pwSpace*2,leftspace+toggleWidth,r+toggleHeight*5));
+			hasQuality = GUI.Toggle(new Rect(0,0,toggleWidth,toggleHeight), hasQuality, (lang!="German")?"High quality":"Hohe Qualität");
+			hasSound = GUI.Toggle(new Rect(0,toggleHeight+pwSpace,toggleWidth,toggleHeight), hasSound, (lang!="German")?"Play music":"Spiele Musik");
+			hasAsteroids = GUI.Toggle(new Rect(0,toggleHeight*2+pwSpace*2,toggleWidth,toggleHeight), hasAsteroids, (lang!="German")?"Show asteroids":"Zeige Asteroiden");
+			hasTrails = GUI.Toggle(new Rect(0,toggleHeight*3+pwSpace*3,toggleWidth,toggleHeight), hasTrails, (lang!="German")?"Show trails":"Zeige Bahnen");
+			hasMesh = GUI.Toggle(new Rect(0,toggleHeight*4+pwSpace*4,toggleWidth,toggleHeight), hasMesh, (lang!="German")?"Show mechanism":"Zeige Mechanik");
 			// Lens flare toggle only on screens taller than 320 pixels.
-			if(Screen.height>320)hasLens = GUI.Toggle(new Rect(0,mwidth*5+pwSpace*5,mh2,mwidth), hasLens, (lang!="German")?"Show lens flare":"Zeige Lens Flare");
+			if(Screen.height>320)hasLens = GUI.Toggle(new Rect(0,toggleHeight*5+pwSpace*5,toggleWidth,toggleHeight), hasLens, (lang!="German")?"Show lens flare":"Zeige Lens Flare");
 			GUILayout.EndArea();
 		}
 
-		if(GUI.Button(new Rect(width-mwidth2-leftspace,pwSpace,mwidth2,h),now.ToString("MM/dd/yyyy"))){
+		if(GUI.Button(new Rect(width-dateWidth-leftspace,pwSpace,dateWidth,h),now.ToString("MM/dd/yyyy"))){
 			var control = np.GetComponent("dp");
 			control.BroadcastMessage("getDate",now);
 		}
@@ -231,15 +231,15 @@ public class slider : MonoBehaviour {
 			if(now.Month==DateTime.Now.Month)
 				if(now.Day==DateTime.Now.Day)GUI.enabled=false;
 			
-		if(GUI.Button(new Rect(width-mwidth2-leftspace,pwSpace+h+space,mwidth2-h-space,h),(lang!="German")? "Today":"Heute")){
+		if(GUI.Button(new Rect(width-dateWidth-leftspace,pwSpace+h+space,dateWidth-h-space,h),(lang!="German")? "Today":"Heute")){
 			setrot=true;
 			newnow=DateTime.Now;
 		}
 		GUI.enabled=true;
-		GUI.DrawTexture(new Rect(width-leftspace-h+(h-fs)/2.2f,pwSpace+h+space+(h-fs)/2.2f, fs, fs),btnTexture, ScaleMode.ScaleToFit, true);
+		GUI.DrawTexture(new Rect(width-leftspace-h+(h-iconSize)/2.2f,pwSpace+h+space+(h-iconSize)/2.2f, iconSize, iconSize),btnTexture, ScaleMode.ScaleToFit, true);
 
 		if(GUI.Button(new Rect(leftspace,pwSpace+h+space,h,h),string.Empty))showSettings=!showSettings;
-		GUI.DrawTexture(new Rect(leftspace+(h-fs)/2.2f,pwSpace+h+space+(h-fs)/2.2f, fs, fs),btnTexture2, ScaleMode.ScaleToFit, true);
+		GUI.DrawTexture(new Rect(leftspace+(h-iconSize)/2.2f,pwSpace+h+space+(h-iconSize)/2.2f, iconSize, iconSize),btnTexture2, ScaleMode.ScaleToFit, true);
 		((TrailRenderer)mercury.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
 		((TrailRenderer)venus.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
 		((TrailRenderer)earth.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
@@ -357,14 +357,14 @@ public class slider : MonoBehaviour {
 		// Any press, active control, open flag or pending jump keeps the GUI shown and restarts
 		// the idle timer.
 		if(!hidden && (setrot || Input.GetMouseButton(0) || Input.GetMouseButton(1) || GUIUtility.hotControl!=0 || open || Input.GetKeyDown(KeyCode.Menu))){
-			t=0;
+			idle=0;
 			fadeDir=1;
 		}else{
-			t+=Time.deltaTime;
+			idle+=Time.deltaTime;
 		}
 				
 		// Eight idle seconds, or hidden, start the fade-out.
-		if(t>8 || hidden)fadeDir=-1;
+		if(idle>8 || hidden)fadeDir=-1;
 
 		// Stop at the last DateTime year; adding more seconds past it would overflow and throw.
 		if(now.Year==9999){
