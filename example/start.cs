@@ -94,7 +94,7 @@ public static class start {
 	static void Show() {
 		foreach (var d in GUI.drawn) Console.WriteLine($"{d.kind} \"{d.text}\" at {d.rect.x},{d.rect.y} {d.rect.width}x{d.rect.height}");
 		var trails = (TrailRenderer)gui.earth.GetComponent(typeof(TrailRenderer));
-		Console.WriteLine($"now {slider.now:u} speed {slider.f} alpha {slider.alpha} quality {QualitySettings.GetQualityLevel()} volume {AudioListener.volume}");
+		Console.WriteLine($"now {slider.now:u} speed {slider.daysPerSecond} alpha {slider.alpha} quality {QualitySettings.GetQualityLevel()} volume {AudioListener.volume}");
 		Console.WriteLine($"asteroids {gui.roids1.activeSelf} flare {gui.flare.activeSelf} trails {trails.enabled} mechanism {gears.enabled}");
 		Console.WriteLine($"earth {gui.earth.transform.eulerAngles.y} moon {gui.moon.transform.eulerAngles.y} focus {cam.transform.parent.gameObject.name} picker {dp.visible}");
 	}

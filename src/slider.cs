@@ -11,7 +11,7 @@ public class slider : MonoBehaviour {
 	[NonSerialized]
 	public static DateTime newnow;
 	[NonSerialized]
-	public static float f = 10;
+	public static float daysPerSecond = 10;
 	[NonSerialized]
 	public static float slider_real = 10;
 	public bool alphaWait = false;
@@ -186,10 +186,10 @@ public class slider : MonoBehaviour {
 		GUI.depth=999;
 		GUI.skin.label.alignment=TextAnchor.MiddleCenter;
 		string unit=" days/second";
-		if(f==1)unit=" day/second";
-		if(lang=="German"){unit=" Tage/Sekunde"; if(f==1)unit=" Tag/Sekunde";}
+		if(daysPerSecond==1)unit=" day/second";
+		if(lang=="German"){unit=" Tage/Sekunde"; if(daysPerSecond==1)unit=" Tag/Sekunde";}
 		// Hidden at zero speed; shown rounded to two decimals.
-		if(f!=0)GUI.Label(new Rect(width/2f - labelWidth/2f, height-h*2-pwSpace*2, labelWidth,h),(Mathf.Round(f*100)/100)+unit);
+		if(daysPerSecond!=0)GUI.Label(new Rect(width/2f - labelWidth/2f, height-h*2-pwSpace*2, labelWidth,h),(Mathf.Round(daysPerSecond*100)/100)+unit);
 		GUILayout.BeginArea (sliderArea);
 		float previous = slider_real;
 		slider_real = GUI.HorizontalSlider (new Rect (0, 0, width-leftspace*2, h), slider_real, 0.0f, 191.2f, skin.GetStyle("musicSlider"), skin.GetStyle("onOffSliderThumb"));
@@ -198,8 +198,8 @@ public class slider : MonoBehaviour {
 		if(alpha != 1)slider_real=previous;
 		// Squared response gives fine control at low speeds: slider 10 means 1 day per second, 100
 		// means 100; the top, 191.2, squares to about 365.6 and is capped.
-		f = slider_real/10*slider_real/10;
-		if(f>365)f=365;
+		daysPerSecond = slider_real/10*slider_real/10;
+		if(daysPerSecond>365)daysPerSecond=365;
 		GUILayout.EndArea(); 
 		
 		if (showSettings) {
@@ -370,7 +370,7 @@ public class slider : MonoBehaviour {
 		if(now.Year==9999){
 			now = new DateTime(9999,12,31);
 			now = now.ToUniversalTime();
-		}else now = now.AddSeconds(f*Time.deltaTime*24f*60f*60f);
+		}else now = now.AddSeconds(daysPerSecond*Time.deltaTime*24f*60f*60f);
 
 
 		int trailTime = 5;	
@@ -384,7 +384,7 @@ public class slider : MonoBehaviour {
 			var old = now;
 			now = newnow;
 			TimeSpan df = now-old;
-			f = 0;slider_real=0;
+			daysPerSecond = 0;slider_real=0;
 			off = df.Days+(df.Hours/24f);
 			setrot = false;
 			skiptrails=true;

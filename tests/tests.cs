@@ -43,7 +43,7 @@ public class tests {
 		moon.simple = true;
 		moon.speed = 2;
 		slider.off = 3;
-		slider.f = 4;
+		slider.daysPerSecond = 4;
 		Time.deltaTime = 0.5f;
 		moon.Update();
 		Assert.Equal(350, moon.transform.eulerAngles.y, 3);
