@@ -250,15 +250,15 @@ public class slider : MonoBehaviour {
 		((TrailRenderer)uranus.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
 		((TrailRenderer)neptune.GetComponent(typeof(TrailRenderer))).enabled = hasTrails;
 		
-		// Walk all child renderers only when the flag changes; meshTmp starts true to match the
+		// Walk all child renderers only when the flag changes; meshShown starts true to match the
 		// default.
-		if(hasMesh!=meshTmp){
-			Component[] renderer = all.GetComponentsInChildren(typeof(Renderer));
-			foreach(Component ce in renderer){
-				((Renderer)ce).enabled = hasMesh;
+		if(hasMesh!=meshShown){
+			Component[] renderers = all.GetComponentsInChildren(typeof(Renderer));
+			foreach(Component child in renderers){
+				((Renderer)child).enabled = hasMesh;
 			}
 		}
-		meshTmp = hasMesh;
+		meshShown = hasMesh;
 				
 		PlayerPrefs.SetInt("trails",(hasTrails)? 1:0);
 		PlayerPrefs.SetInt("asteroids",(hasAsteroids)? 1:0);
@@ -271,7 +271,7 @@ public class slider : MonoBehaviour {
 	}
 	
 
-	private bool meshTmp = true;
+	private bool meshShown = true;
 	
 	public virtual void OnApplicationPause(){
 
@@ -383,9 +383,9 @@ public class slider : MonoBehaviour {
 		if(setrot == true){
 			var old = now;
 			now = newnow;
-			TimeSpan df = now-old;
+			TimeSpan jump = now-old;
 			daysPerSecond = 0;slider_real=0;
-			off = df.Days+(df.Hours/24f);
+			off = jump.Days+(jump.Hours/24f);
 			setrot = false;
 			skiptrails=true;
 			trailTime=0;
