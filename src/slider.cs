@@ -227,13 +227,13 @@ public class slider : MonoBehaviour {
 		}
 
 		// Disable Today when the date already matches; GUI.enabled is restored right after.
-		if(now.Year==DateTime.Now.Year)
-			if(now.Month==DateTime.Now.Month)
-				if(now.Day==DateTime.Now.Day)GUI.enabled=false;
+		if(now.Year==DateTime.UtcNow.Year)
+			if(now.Month==DateTime.UtcNow.Month)
+				if(now.Day==DateTime.UtcNow.Day)GUI.enabled=false;
 			
 		if(GUI.Button(new Rect(width-dateWidth-leftspace,pwSpace+h+space,dateWidth-h-space,h),(lang!="German")? "Today":"Heute")){
 			setrot=true;
-			newnow=DateTime.Now;
+			newnow=DateTime.UtcNow;
 		}
 		GUI.enabled=true;
 		GUI.DrawTexture(new Rect(width-leftspace-h+(h-iconSize)/2.2f,pwSpace+h+space+(h-iconSize)/2.2f, iconSize, iconSize),btnTexture, ScaleMode.ScaleToFit, true);
@@ -393,6 +393,7 @@ public class slider : MonoBehaviour {
 		((TrailRenderer)mercury.GetComponent(typeof(TrailRenderer))).time = trailTime;
 		((TrailRenderer)venus.GetComponent(typeof(TrailRenderer))).time = trailTime;
 		((TrailRenderer)earth.GetComponent(typeof(TrailRenderer))).time = trailTime;
+		((TrailRenderer)moon.GetComponent(typeof(TrailRenderer))).time = trailTime;
 		((TrailRenderer)mars.GetComponent(typeof(TrailRenderer))).time = trailTime;
 		((TrailRenderer)jupiter.GetComponent(typeof(TrailRenderer))).time = trailTime;
 		((TrailRenderer)saturn.GetComponent(typeof(TrailRenderer))).time = trailTime;

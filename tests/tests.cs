@@ -77,7 +77,7 @@ public class tests {
 	[Fact]
 	public void TodayJumpsToTodayAndIsDisabledThere() {
 		var s = Run(Shown + "click 1013.9 737\nwait 1\nclick 900 78\nwait 0.1\nshow\nclick 20 737\nclick 900 78\nwait 0.1\nshow");
-		Assert.Equal(DateTime.Now.Date, Now(s[0]).Date);
+		Assert.Equal(DateTime.UtcNow.Date, Now(s[0]).Date);
 		Assert.Contains("speed 0 ", s[0]);
 		Assert.DoesNotContain("second\"", s[0]);
 		Assert.DoesNotContain("speed 0 ", s[1]);
